@@ -34,19 +34,22 @@ namespace Qualarex.Tests
                         HttpListenerContext context;
                         try { context = _listener.GetContext(); } catch (Exception) { return; }
                         var request = context.Request;
-                        var head = new StringBuilder(request.HttpMethod + " " + request.ContentType + "\n");
-                        foreach (var key in request.Headers.AllKeys)
-                        {
-                            head.Append(key + ": " + request.Headers[key] + "\n");
-                        }
                         var output = new MemoryStream();
-                        var bytes = Encoding.UTF8.GetBytes(head + "\n");
-                        output.Write(bytes, 0, bytes.Length);
-                        request.InputStream.CopyTo(output);
                         if (request.Url.AbsolutePath == "/500")
                         {
                             context.Response.StatusCode = 500;
-                            output = new MemoryStream(Encoding.UTF8.GetBytes("boom"));
+                            output.Write(Encoding.UTF8.GetBytes("boom"), 0, 4);
+                        }
+                        else
+                        {
+                            var head = new StringBuilder(request.HttpMethod + " " + request.ContentType + "\n");
+                            foreach (var key in request.Headers.AllKeys)
+                            {
+                                head.Append(key + ": " + request.Headers[key] + "\n");
+                            }
+                            var bytes = Encoding.UTF8.GetBytes(head + "\n");
+                            output.Write(bytes, 0, bytes.Length);
+                            request.InputStream.CopyTo(output);
                         }
                         context.Response.OutputStream.Write(output.ToArray(), 0, (int)output.Length);
                         context.Response.Close();
