@@ -34,7 +34,7 @@ namespace Qualarex.Extensions
                 sb.Append(str[rIndex]);
             }
 
-            if (lCase == 3) 
+            if (lCase == 3 && sb.Length > 0)
             {
                 //Random Letters
                 var list = new List<int>();

@@ -47,8 +47,8 @@ namespace Qualarex.FileResources
             
             var xml = ReadToXmlDocument(asm, xmlPath);
             // Strips the "@" attribute and "#" text prefixes that SerializeXmlNode adds to
-            // property names, so "@id" becomes "id".
-            var jsonText = Regex.Replace(JsonConvert.SerializeXmlNode(xml, Newtonsoft.Json.Formatting.None), "(?<=\")(@|#)(?!.*\":\\s )", string.Empty, RegexOptions.IgnoreCase);
+            // property names, so "@id" becomes "id"; values such as "#ff0000" keep theirs.
+            var jsonText = Regex.Replace(JsonConvert.SerializeXmlNode(xml, Newtonsoft.Json.Formatting.None), "(?<=\")(@|#)(?=[^\"]*\":)", string.Empty, RegexOptions.IgnoreCase);
             return JObject.Parse(jsonText);
         }
     }

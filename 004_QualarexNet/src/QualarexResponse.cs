@@ -93,11 +93,11 @@ namespace Qualarex.Net
 
         /// <summary>
         /// Compares only the Strings body, so a failed response whose error page equals str also
-        /// matches. A null rr throws.
+        /// matches. A null rr equals only a null str, so "response == null" works as a null check.
         /// </summary>
         public static bool operator ==(QualarexResponse rr,string str)
         {
-            return rr.Strings == str;
+            return rr?.Strings == str;
         }
 
         /// <summary>
@@ -106,7 +106,7 @@ namespace Qualarex.Net
         /// </summary>
         public static bool operator !=(QualarexResponse rr, string str)
         {
-            return rr.Strings != str;
+            return rr?.Strings != str;
         }
     }
 }

@@ -7,7 +7,7 @@ namespace Qualarex.Tests
 {
     public class FileResourcesTests
     {
-        private const string Xml = "<item id=\"7\">Qualarex</item>";
+        private const string Xml = "<item id=\"7\" color=\"#ff0000\">Qualarex</item>";
         private static readonly System.Reflection.Assembly Asm = typeof(FileResourcesTests).Assembly;
 
         [Fact]
@@ -28,7 +28,7 @@ namespace Qualarex.Tests
             Assert.Equal("7", XmlResourceReader.ReadToXDocument(Asm, "/Data/Item.xml").Root.Attribute("id").Value);
             Assert.Equal("Qualarex", XmlResourceReader.ReadToXmlDocument(Asm, "/Data/Item.xml").DocumentElement.InnerText);
             var json = XmlResourceReader.ReadToJson(Asm, "/Data/Item.xml");
-            Assert.Equal("{\"item\":{\"id\":\"7\",\"text\":\"Qualarex\"}}", json.ToString(Newtonsoft.Json.Formatting.None));
+            Assert.Equal("{\"item\":{\"id\":\"7\",\"color\":\"#ff0000\",\"text\":\"Qualarex\"}}", json.ToString(Newtonsoft.Json.Formatting.None));
         }
     }
 }

@@ -187,6 +187,9 @@ namespace Qualarex.Tests
             Assert.False(response.Contains("absent", 2));
             Assert.True(response == "Body");
             Assert.True(response != "Other");
+            QualarexResponse none = null;
+            Assert.True(none == null);
+            Assert.False(none != null);
             Assert.Contains("Status：Success Strings：Body ErrMsg：Failure", response.ToAllString());
         }
     }
