@@ -6,8 +6,8 @@ namespace Qualarex.Extensions
     {
         public static long ToTimeStamp(this DateTime dt, int length = 13)
         {
-            var t1 = new DateTime(1970, 01, 01);
-            var diff = dt.ToUniversalTime() - t1;
+            var unixEpoch = new DateTime(1970, 01, 01);
+            var diff = dt.ToUniversalTime() - unixEpoch;
             if (length == 13)
             {
                 return (long)(diff.TotalMilliseconds + 0.5);

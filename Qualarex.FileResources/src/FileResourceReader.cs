@@ -54,9 +54,9 @@ namespace Qualarex.FileResources
 
             // The compiled resource table is embedded under the assembly name, e.g. "App" gives
             // "App.g.resources".
-            var fileExtension = asm.GetName().Name + ".g.resources";
+            var resourceName = asm.GetName().Name + ".g.resources";
 
-            using (Stream stream = asm.GetManifestResourceStream(fileExtension))
+            using (Stream stream = asm.GetManifestResourceStream(resourceName))
             {
                 using (ResourceReader reader = new ResourceReader(stream))
                 {
